@@ -1,6 +1,9 @@
 using JTHttpsCertification;
 using Xunit;
 
+// Mono's Windows Forms and fontconfig are not safe for forms made on two threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class Form1Tests
 {
     [Fact]
