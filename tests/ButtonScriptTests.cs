@@ -8,10 +8,14 @@ using Xunit;
 // 등록 and 제거 hand their script to powershell.exe; stubs/powershell.exe prints it into POWERSHELL_LOG.
 public class ButtonScriptTests
 {
-    static string Click(string handler, string daemonPort = null)
+    static ButtonScriptTests()
     {
         string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));
         Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+    }
+
+    static string Click(string handler, string daemonPort = null)
+    {
         string log = Path.GetTempFileName();
         File.Delete(log);
         Environment.SetEnvironmentVariable("POWERSHELL_LOG", log);
